@@ -1,0 +1,47 @@
+using UnityEngine;
+
+/// <summary>
+/// Sways the object around x only while its first child's renderer is visible, so hidden objects
+/// cost no rotation.
+/// </summary>
+public class SwayingObject : MonoBehaviour 
+{	
+	public float Speed = 1.0f;
+	public float Amplitude = 0.05f;
+	
+	private float origRotX;
+	private bool isActive = false;
+	private Renderer r;
+	
+	void Awake ()
+	{
+		// This is the quaternion x component, not an angle in degrees.
+		origRotX = transform.rotation.x;	
+		r = transform.GetChild(0).renderer;
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+		if( r.isVisible)
+		{
+			if(isActive == false)
+			{
+				isActive = true;
+				// On becoming visible the stored value is added as a rotation once rather than
+				// restoring an absolute angle.
+				transform.Rotate(origRotX, 0, 0);
+			}
+			else
+			{
+				// Rotate is relative, so each frame adds cos(time*Speed)*Amplitude degrees; the
+				// per-frame change depends on frame rate.
+				transform.Rotate(Mathf.Cos( Time.time * Speed ) * Amplitude, 0, 0);
+			}
+		}
+		else
+		{
+			isActive = false;	
+		}
+	}
+}
