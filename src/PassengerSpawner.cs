@@ -20,8 +20,8 @@ public class PassengerSpawner : MonoBehaviour
 
 	public void Activate()
 	{
-		// Only finger-up is registered, so OnFingerDown is not reached through this registration.
-		TouchManager.AddListener(TouchType.FingerUp, this);
+		// TouchManager sends every callback this defines, OnFingerDown too, whatever the type given.
+		TouchManager.AddListener(TouchTypes.TOUCH_FINGER_UP, this);
 	}
 	
 	public void Deactivate()

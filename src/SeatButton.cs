@@ -46,7 +46,7 @@ public class SeatButton : NiceButton
 			goToWillBeOccupiedState();
 			break;
 		case occupied:
-			TouchManager.AddListener(TouchType.FingerUp, this);
+			TouchManager.AddListener(TouchTypes.TOUCH_FINGER_UP, this);
 			goToOccupiedState();
 			break;
 		case willBeVacant:
@@ -54,7 +54,7 @@ public class SeatButton : NiceButton
 			goToWillBeVacantState();
 			break;
 		case vacant:
-			TouchManager.AddListener(TouchType.FingerUp, this);	
+			TouchManager.AddListener(TouchTypes.TOUCH_FINGER_UP, this);	
 			goToVacantState();
 			break;
 		}

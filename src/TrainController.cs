@@ -143,6 +143,7 @@ public class TrainController : MonoBehaviour
 		// Clamped to 0..1; a manual speed change cancels any running stop tween.
 		targetTrainSpeed = Mathf.Clamp01(targetSpeed);
 		iTween.StopByName("stopTrainTween");
+		SignalStationStopIfDecelerating(targetTrainSpeed);
 	}
 
 	void OnNearingStation(float time, TrackEventType type)
@@ -194,8 +195,8 @@ public class TrainController : MonoBehaviour
 			return 0;
 		}
 
-		// Divides by stopTime, which is passed as LongestStopTimeThreshold in OnStopAtTime.
-		return 2 * remainingDistance / stopTime;
+		// Divides by the time limit, which OnStopAtTime passes as startSpeed (LongestStopTimeThreshold).
+		return 2 * remainingDistance / startSpeed;
 	}
 
 	void OnStopAtTime(float stopTime)
