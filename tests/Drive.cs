@@ -35,5 +35,12 @@ static class Drive
         Until(() => State == TrainState.Inbetween);
     }
 
+    // One frame with a finger at that point.
+    public static void Touch(TouchPhase phase, Vector2 position)
+    {
+        Engine.Touch(new UnityEngine.Touch { position = position, phase = phase });
+        Engine.Frame(Program.FrameTime);
+    }
+
     public static int Heard(string sound) { return Engine.SoundsStarted.FindAll(s => s == sound).Count; }
 }

@@ -52,11 +52,7 @@ public class RulesTests
         return r;
     }
 
-    static void touch(TouchPhase phase, float x)
-    {
-        Engine.Touch(new Touch { position = new Vector2(x, 0), phase = phase });
-        Engine.Frame(0.1f);
-    }
+    static void touch(TouchPhase phase, float x) { Drive.Touch(phase, new Vector2(x, 0)); }
 
     static List<string> touchManagerScene()
     {
