@@ -188,7 +188,7 @@ namespace UnityEngine
         // The first enabled camera on an active object.
         public static Camera main
         {
-            get { return Engine.objects.Where(o => o.active).SelectMany(o => o.components).OfType<Camera>().FirstOrDefault(c => c.enabled); }
+            get { return Engine.activeComponents<Camera>().FirstOrDefault(c => c.enabled); }
         }
 
         // The ray keeps the screen point.
@@ -213,7 +213,7 @@ namespace UnityEngine
         {
             hitInfo = new RaycastHit
             {
-                collider = Engine.objects.Where(o => o.active).SelectMany(o => o.components).OfType<Collider>()
+                collider = Engine.activeComponents<Collider>()
                     .FirstOrDefault(c => c.screenRect.Contains(ray.origin))
             };
             return hitInfo.collider != null;

@@ -341,10 +341,8 @@ namespace UnityEngine
                     coroutines.Remove(c);
                 else if (frameCount >= c.resumeFrame && Time.time >= c.resumeTime && !step(c))
                     coroutines.Remove(c);
-            foreach (GameObject o in objects.ToList())
-                if (o.active)
-                    foreach (Animation a in o.components.OfType<Animation>().ToList())
-                        a.advance(Time.deltaTime);
+            foreach (Animation a in activeComponents<Animation>())
+                a.advance(Time.deltaTime);
             List<Object> due = destroyed.ToList();
             destroyed.Clear();
             foreach (Object o in due)
@@ -366,6 +364,12 @@ namespace UnityEngine
             Time.timeScale = 1;
             SoundsStarted.Clear();
             ParticlesPlayed.Clear();
+        }
+
+        // The components of that type on active objects, in the order made.
+        internal static List<T> activeComponents<T>() where T : Component
+        {
+            return objects.Where(o => o.active).SelectMany(o => o.components).OfType<T>().ToList();
         }
 
         static bool running(MonoBehaviour b)
