@@ -39,11 +39,11 @@ public class CargoStationController : TrackEventController {
 		//show the speed lever
 		Messenger<bool>.postMessage(MessageType.ShowSpeedLever, true);
 		// Signalled but never stopped: OnStopAtTime hid the camera button and Stopped never showed
-		// it again, so it is restored here.
+		// it again, so it is restored here. Both flags reset for the next pass.
 		if(signalledToStop && !didStop){
 			Messenger<bool>.postMessage(MessageType.ShowCameraButton, true);
-			signalledToStop = didStop = false;
 		}
+		signalledToStop = didStop = false;
 			
 		// Removed here so the listener added in Arriving is not left behind and not added twice on
 		// the next arrival.

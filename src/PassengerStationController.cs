@@ -54,12 +54,12 @@ public class PassengerStationController : TrackEventController
 		Messenger<bool>.postMessage(MessageType.ShowSpeedLever, true);
 
 		// A stop was requested but the train left without stopping, so the camera button hidden in
-		// OnStopAtTime is shown again and both flags reset.
+		// OnStopAtTime is shown again. Both flags reset for the next pass.
 		if (signalledToStop && !didStop) 
 		{
 			Messenger<bool>.postMessage(MessageType.ShowCameraButton, true);
-			signalledToStop = didStop = false;
 		}
+		signalledToStop = didStop = false;
 
 		Messenger<float>.removeListener(MessageType.StopAtTime, OnStopAtTime);
 		if (StationCamera) 

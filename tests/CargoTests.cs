@@ -35,6 +35,13 @@ public class CargoTests
         Assert.True(cargoAt(3).active);
         Drive.Leave();
         Assert.Equal(new[] { true, false, false }, new[] { cargoAt(1).active, cargoAt(2).active, cargoAt(3).active });
+
+        // Next lap: a stop signalled too close to roll to a halt; the camera button comes back.
+        Drive.SignalBefore(2, 0.0004f);
+        Assert.False(Program.Find("CameraButton").guiTexture.enabled);
+        Drive.Until(() => Drive.State == TrainState.Departing);
+        Engine.Frame(Program.FrameTime);
+        Assert.True(Program.Find("CameraButton").guiTexture.enabled);
     }
 
     [Fact]

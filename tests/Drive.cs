@@ -29,6 +29,17 @@ static class Drive
         Until(() => State == TrainState.Stopped);
     }
 
+    // Crawls up to that track event and pulls the lever down the given run fraction before it.
+    public static void SignalBefore(int index, float distance)
+    {
+        float time = Program.Find("Train").GetComponent<TrackEventsDispatcher>().TrackEventsTime[index];
+        Lever(0.99f);
+        Until(() => Program.StationIndex() == index && Train.AnimationNormalizedTime > time - 0.002f);
+        Lever(0.02f);
+        Until(() => Train.AnimationNormalizedTime > time - distance);
+        Lever(0);
+    }
+
     public static void Leave()
     {
         Lever(0.99f);

@@ -43,6 +43,13 @@ public class PassengerTests
         Drive.Until(() => Drive.State == TrainState.Arriving && Program.StationIndex() == 8);
         Engine.Frame(Program.FrameTime);
         Assert.False(passengerAt(2).active);
+
+        // Next lap: a stop signalled too close to roll to a halt; the camera button comes back.
+        Drive.SignalBefore(1, 0.0004f);
+        Assert.False(Program.Find("CameraButton").guiTexture.enabled);
+        Drive.Until(() => Drive.State == TrainState.Departing);
+        Engine.Frame(Program.FrameTime);
+        Assert.True(Program.Find("CameraButton").guiTexture.enabled);
     }
 
     [Fact]
