@@ -87,12 +87,12 @@ public class TrackEventsDispatcher : MonoBehaviour
 		// initialize stationIndex
 		float t = trainCtrl.AnimationNormalizedTime;
 		stationIndex = 0;
-		// Counts the events at or ahead of t and then steps one further.
-		while(t < TrackEventsTime[stationIndex])
+		// Skips the events behind t, wrapping to 0 past the last one.
+		while(stationIndex < TrackEventsTime.Count && t > TrackEventsTime[stationIndex])
 		{
 			stationIndex++;
 		}
-		stationIndex++;
+		stationIndex %= TrackEventsTime.Count;
 	}
 	
 	void Update()

@@ -43,6 +43,20 @@ public class DrivingTests
     }
 
     [Fact]
+    public void TheDispatcherStartsAtTheNextTrackEventWhereverTheTrainStands()
+    {
+        foreach ((float start, int index) in new[] { (0.3f, 3), (0.005f, 0) })
+        {
+            Engine.EndScene();
+            Scene.Load();
+            Drive.Train.AnimationNormalizedTime = start;
+            Program.Wait(1);
+            Assert.Equal((index, TrainState.Inbetween), (Program.StationIndex(), Drive.State));
+            Assert.Equal(0, Drive.Heard("station_announce_card_show") + Drive.Heard("station_announce_card_hide"));
+        }
+    }
+
+    [Fact]
     public void ACrawlingTrainSpeedsUpThenBrakesToTheStation()
     {
         Program.Start();
