@@ -213,8 +213,8 @@ public class TrainSoundController : MonoBehaviour {
 	{
 		float currentSpeed = trainCtrl.TrainSpeed;
 
-		// Brakes only when speed drops by more than 0.5% per frame; the fraction is capped at 5%
-		// but only compared to the minimum.
+		// Brakes only when speed drops by more than 0.5% per frame, else the brake sound and sparks
+		// stop; the fraction is capped at 5% but only compared to the minimum.
 		if( currentSpeed < updatedLastTrainSpeed && currentSpeed > 0)
 		{
 			float short_fraction = (updatedLastTrainSpeed / currentSpeed)-1;
@@ -231,8 +231,12 @@ public class TrainSoundController : MonoBehaviour {
 			{
 				updateBreakSound( trainCtrl.TrainSpeed*0.3f );
 			}
+			else
+			{
+				updateBreakSound(0);
+			}
 		}
-		else if(currentSpeed == 0)
+		else
 		{
 			updateBreakSound(0);
 		}

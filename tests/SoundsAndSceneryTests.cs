@@ -30,6 +30,8 @@ public class SoundsAndSceneryTests
         Program.Wait(0.2f);
         Assert.True(brake.isPlaying && particles("Sparks Left").isPlaying && particles("Sparks Right").isPlaying);
         Assert.Equal("train_breaking", brake.clip.name);
+        Program.Wait(3);
+        Assert.False(brake.isPlaying || particles("Sparks Left").isPlaying || particles("Sparks Right").isPlaying);
         Drive.Lever(0);
         Drive.Until(() => Drive.Train.TrainSpeed == 0, 30);
         Engine.Frame(Program.FrameTime);
