@@ -140,9 +140,10 @@ public class TrainController : MonoBehaviour
 
 	void ChangeTargetTrainSpeed(float targetSpeed)
 	{
-		// Clamped to 0..1; a manual speed change cancels any running stop tween.
+		// Clamped to 0..1; a manual speed change cancels any running stop or speed bump tween.
 		targetTrainSpeed = Mathf.Clamp01(targetSpeed);
 		iTween.StopByName("stopTrainTween");
+		iTween.StopByName("bumpSpeedTween");
 		SignalStationStopIfDecelerating(targetTrainSpeed);
 	}
 

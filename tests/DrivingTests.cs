@@ -71,5 +71,12 @@ public class DrivingTests
         Drive.Until(() => { top = Math.Max(top, Drive.Train.TrainSpeed); return Drive.State == TrainState.Stopped; }, 60);
         Assert.Equal(2 * runSecondsLeft / 10, top, 2);
         Assert.InRange(Drive.Train.AnimationNormalizedTime, PassengerStation1 - 0.00005f, PassengerStation1 + 0.00005f);
+
+        // Pulled down a little further off, the bump reaches the station before it ends; the lever is obeyed at once.
+        Drive.SignalBefore(2, 0.0006f);
+        Drive.Until(() => Drive.State == TrainState.Stopped, 5);
+        Drive.Lever(0.5f);
+        Program.Wait(1);
+        Assert.Equal(0.5f, Drive.Train.targetTrainSpeed, 2);
     }
 }
