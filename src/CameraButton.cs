@@ -281,6 +281,7 @@ public class CameraButton : MonoBehaviour {
 
         iTween.StopByName("pulseSound");
         audio.Stop();
+        audio.pitch = 1.0f;
 
         /* Default illumination */
         Color curColor = guiTexture.color;

@@ -15,8 +15,8 @@ public class SwayingObject : MonoBehaviour
 	
 	void Awake ()
 	{
-		// This is the quaternion x component, not an angle in degrees.
-		origRotX = transform.rotation.x;	
+		// The starting x angle in degrees.
+		origRotX = transform.localEulerAngles.x;	
 		r = transform.GetChild(0).renderer;
 	}
 	
@@ -28,9 +28,8 @@ public class SwayingObject : MonoBehaviour
 			if(isActive == false)
 			{
 				isActive = true;
-				// On becoming visible the stored value is added as a rotation once rather than
-				// restoring an absolute angle.
-				transform.Rotate(origRotX, 0, 0);
+				// On becoming visible the starting x angle is restored, so the sway does not drift.
+				transform.localEulerAngles = new Vector3(origRotX, transform.localEulerAngles.y, transform.localEulerAngles.z);
 			}
 			else
 			{
