@@ -109,7 +109,7 @@ public class CameraButton : MonoBehaviour {
 		if(cameraButtonHasTouch){
 			return true;
 		}
-        return false; ;
+        return false;
 	}
 	
     //
@@ -142,13 +142,13 @@ public class CameraButton : MonoBehaviour {
 	/* recieved when the camera changed event is triggered */
 	void OnActiveCameraChanged(string cameraType){
 		// 1st map cameras type name
-		if(cameraType == "1stPersonCamera"){
+		if(cameraType == CameraType.FirstPerson){
 	    	guiTexture.enabled = Show;
 			guiTexture.texture = OutsideCameraDeafultTexture;
 			SetPressed(false);
 		}
 		// 3rd map cameras type name
-		else if(cameraType == "3rdPersonCamera" || cameraType == "FixedCamera") {
+		else if(cameraType == CameraType.ThirdPerson || cameraType == CameraType.Fixed) {
 	    	guiTexture.enabled = Show;
 			guiTexture.texture = OutsideCameraDeafultTexture;
 			SetPressed(false);
@@ -184,14 +184,14 @@ public class CameraButton : MonoBehaviour {
 	void SetPressed(bool pressed){
 		// The current texture decides the transition, so repeated presses or releases play their
 		// sound only once.
-		Texture deafultTexture = guiTexture.texture;
+		Texture currentTexture = guiTexture.texture;
 		
-		if(pressed && deafultTexture == OutsideCameraDeafultTexture){
+		if(pressed && currentTexture == OutsideCameraDeafultTexture){
 			guiTexture.texture = OutsideCameraPressedTexture;
 			audio.PlayOneShot(Resources.Load("Sounds/button_down") as AudioClip);
 		}
 		
-		if(!pressed && deafultTexture == OutsideCameraPressedTexture){
+		if(!pressed && currentTexture == OutsideCameraPressedTexture){
 			guiTexture.texture = OutsideCameraDeafultTexture;
 			audio.PlayOneShot(Resources.Load("Sounds/button_up") as AudioClip);
 		}

@@ -17,7 +17,7 @@ public class ThirdPersonHornBlower : MonoBehaviour {
 	
 	void OnActiveCameraChanged(string cameraType){
 		// The horn can only be tapped in the 3rd-person and fixed cameras.
-		bool cameraIs3rdPerson = cameraType == "3rdPersonCamera" || cameraType == "FixedCamera";
+		bool cameraIs3rdPerson = cameraType == CameraType.ThirdPerson || cameraType == CameraType.Fixed;
 		if(cameraIs3rdPerson){
 			Activate();
 		}else{
