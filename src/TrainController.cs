@@ -52,10 +52,8 @@ public class TrainController : MonoBehaviour
 		wheels = GameObject.FindGameObjectsWithTag("Wheels");
 		tsc = GameObject.Find("/Train/locomotive_joint/Locomotive/locomotive_wheels").GetComponent<TrainSoundController>();
 		music = GameObject.Find("MusicController").GetComponent<MusicController>();
-		{
-			// Sets the run animation's start position around the loop.
-			animation["run"].normalizedTime = AnimationNormalizedTime;
-		}
+		// Sets the run animation's start position around the loop.
+		animation["run"].normalizedTime = AnimationNormalizedTime;
 
 		Messenger<float>.addListener(MessageType.ChangeTargetTrainSpeed, ChangeTargetTrainSpeed);
 		Messenger<float>.addListener(MessageType.StopAtTime, OnStopAtTime);
@@ -186,18 +184,18 @@ public class TrainController : MonoBehaviour
 		return 2 * remainingDistance / speed;
 	}
 
-	double SpeedToStopWithinTime(float stopTime, float startSpeed)
+	double SpeedToStopWithinTime(float stopTime, float timeLimit)
 	{
 		double remainingDistanceNormalizedTime = Utils.TimeDistance(stopTime, animation["run"].normalizedTime % 1);
 		double remainingDistance = animation["run"].length * remainingDistanceNormalizedTime;
 
-		double acceleration = 0.5 * startSpeed * startSpeed / remainingDistance;
+		double acceleration = 0.5 * timeLimit * timeLimit / remainingDistance;
 		if (double.IsNaN(acceleration) || acceleration <= 0) {
 			return 0;
 		}
 
-		// Divides by the time limit, which OnStopAtTime passes as startSpeed (LongestStopTimeThreshold).
-		return 2 * remainingDistance / startSpeed;
+		// The start speed that brakes to a stop over the remaining distance in timeLimit: v = 2d/t.
+		return 2 * remainingDistance / timeLimit;
 	}
 
 	void OnStopAtTime(float stopTime)
