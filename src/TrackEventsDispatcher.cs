@@ -110,7 +110,7 @@ public class TrackEventsDispatcher : MonoBehaviour
 		{
 			trackEventCtrl = TrackEventObjects[stationIndex].GetComponent<TrackEventController>();
 		}
-		// Are we inbetween statins.
+		// Are we inbetween stations.
 		if (CurrentState == TrainState.Inbetween)
 		{
 			if (PreviousState != CurrentState)
@@ -170,8 +170,6 @@ public class TrackEventsDispatcher : MonoBehaviour
 				{
 					trackEventCtrl.Stopped();
 				}
-
-				string key = string.Format("{0}{1}", TrackEventsType[stationIndex], stationIndex);
 			}
 			
 			// Any movement or passing the point ends the stop.
