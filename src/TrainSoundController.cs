@@ -19,8 +19,6 @@ public class TrainSoundController : MonoBehaviour {
 	AudioSource breakSS;
 	AudioSource poofSS;
 	AudioSource windSS;
-	
-	TrainController tc;
 
 	ParticleSystem stopSmokeLeft;
 	ParticleSystem stopSmokeRight;
@@ -113,8 +111,6 @@ public class TrainSoundController : MonoBehaviour {
 
 	void Start ()
 	{
-		tc = GameObject.Find("Train").transform.GetComponent<TrainController>();
-		
 		breakSound = Resources.Load("Sounds/train_breaking") as AudioClip;
 		
 		breakSS = GameObject.Find("Train/locomotive_joint/TrainSounds/BreakSound").audio;
@@ -135,12 +131,9 @@ public class TrainSoundController : MonoBehaviour {
 		railSound4 = Resources.Load("Sounds/train_rail_4") as AudioClip;
 		
 		AnimationEvent poofEvent = new AnimationEvent();
-		{
-			poofEvent.time = 0;
-			poofEvent.functionName = "doPoof";
-			poofEvent.messageOptions = SendMessageOptions.DontRequireReceiver;
-			
-		}
+		poofEvent.time = 0;
+		poofEvent.functionName = "doPoof";
+		poofEvent.messageOptions = SendMessageOptions.DontRequireReceiver;
 		// Adds a call to doPoof at the start of every spin loop, so puffs speed up with the
 		// wheels.
 		gameObject.animation["spin"].clip.AddEvent(poofEvent);
@@ -149,17 +142,16 @@ public class TrainSoundController : MonoBehaviour {
 	
 	public void doPoof()
 	{
-		float start = 0;
 		// Pitch blends from 0.87 at speed 0 to 1.06 at speed 1.
-		float fullSpeed = 0.87f + start;		
-		float fullStop = 1.06f + start;
+		float stoppedPitch = 0.87f;		
+		float fullSpeedPitch = 1.06f;
 		
-		float diff = fullStop - fullSpeed;				
-		float newPitch = fullSpeed + diff * tc.TrainSpeed;
+		float diff = fullSpeedPitch - stoppedPitch;				
+		float newPitch = stoppedPitch + diff * trainCtrl.TrainSpeed;
 		
 		// poof
 
-		float poofVol = 0.4f + tc.TrainSpeed * 0.2f;
+		float poofVol = 0.4f + trainCtrl.TrainSpeed * 0.2f;
 		
 		if(CameraController.currentCameraType == CameraType.FirstPerson)
 		{
@@ -267,11 +259,11 @@ public class TrainSoundController : MonoBehaviour {
 			amount = 0;
 		}
 
-		breakSS.audio.volume = amount;
+		breakSS.volume = amount;
 		
-		if(amount > 0 && breakSS.audio.isPlaying == false)
+		if(amount > 0 && breakSS.isPlaying == false)
 		{
-			breakSS.audio.Play();
+			breakSS.Play();
 			sparksLeft.Play();
 			sparksRight.Play();
 
@@ -279,7 +271,7 @@ public class TrainSoundController : MonoBehaviour {
 		}
 		else if(amount == 0 && breakSS.isPlaying && breakDiff >= fadeTime)
 		{
-			breakSS.audio.Stop();
+			breakSS.Stop();
 			sparksLeft.Stop();
 			sparksRight.Stop();	
 		}
