@@ -11,19 +11,19 @@ public class SwayingObject : MonoBehaviour
 	
 	private float origRotX;
 	private bool isActive = false;
-	private Renderer r;
+	private Renderer childRenderer;
 	
 	void Awake ()
 	{
 		// The starting x angle in degrees.
 		origRotX = transform.localEulerAngles.x;	
-		r = transform.GetChild(0).renderer;
+		childRenderer = transform.GetChild(0).renderer;
 	}
 	
 	// Update is called once per frame
 	void Update () 
 	{
-		if( r.isVisible)
+		if( childRenderer.isVisible)
 		{
 			if(isActive == false)
 			{
